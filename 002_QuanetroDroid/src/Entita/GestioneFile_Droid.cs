@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using Quanetro.Entita;
+
+namespace Quanetro.Droid.Entita
+{
+	public class GestioneFile_Droid : IGestioneFile
+	{
+		/// <summary>
+		/// Shared by all instances.
+		/// </summary>
+		public static System.Net.WebClient webClient = new System.Net.WebClient ();
+		public GestioneFile_Droid ()
+		{
+		}
+
+		/// <summary>
+		/// filename is relative to the Personal folder; an existing file is overwritten.
+		/// </summary>
+		public void SavePictureToDisk (string filename, byte[] imageData)
+		{	
+			File.WriteAllBytes(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),filename),imageData);
+		}
+
+
+		public byte[] LoadPictureFromDisk (string filename)
+		{	
+
+			return File.ReadAllBytes(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),filename));
+		}
+
+		/// <summary>
+		/// filename must be an absolute URL. The download blocks the calling thread.
+		/// </summary>
+		public byte[] DownloadPictureFromUrl(string filename) {
+
+			Uri uri = new Uri(filename);
+			byte[] data = webClient.DownloadData (uri);
+			return data;
+		}
+	}
+}
