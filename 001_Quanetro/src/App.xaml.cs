@@ -5,7 +5,6 @@ using System.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Quanetro.BLL;
-using Domus.Pages;
 using DomusLib.Entita;
 using DomusLibData.BLL;
 using Quanetro.DB;

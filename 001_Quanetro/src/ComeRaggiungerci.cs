@@ -4,9 +4,9 @@ namespace Quanetro
     using System.Collections.Generic;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using QuanetroLibData.BLL;
+    using DomusLibData.BLL;
     using Quanetro.Entita;
-    using QuanetroLib.Entita;
+    using DomusLib.Entita;
     using Quanetro.DB;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -60,9 +60,9 @@ namespace Quanetro
             CarouselZoos.ItemsSource = gal.Immagini;
 
 
-            List<SchedaContenuto> lsk = await QuanetroDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_COMERAGG);
+            List<SchedaContenuto> lsk = await DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_COMERAGG);
             string lingua_crr = Intro.Lingua_s.ToLower();
-            SchedaContenuto sk = GesQuanetro.ProcessaSchedaContenuto_Lingua(lsk, lingua_crr);
+            SchedaContenuto sk = GesDomus.ProcessaSchedaContenuto_Lingua(lsk, lingua_crr);
 
             // Throws if sk or its title is null.
             Titolo.Text = sk.Titolo.ToUpperInvariant();

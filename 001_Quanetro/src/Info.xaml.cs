@@ -2,10 +2,10 @@ using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using QuanetroLib;
-using QuanetroLib.Entita;
-using QuanetroLibData;
-using QuanetroLibData.BLL;
+using DomusLib;
+using DomusLib.Entita;
+using DomusLibData;
+using DomusLibData.BLL;
 using Quanetro.DB;
 using Newtonsoft.Json;
 using System.Net.Http;
@@ -50,11 +50,11 @@ namespace Quanetro
         private  bool TimerElapsed()
         {
 
-            if (GesQuanetro.gestioneAudio.isOnPlaying())
+            if (GesDomus.gestioneAudio.isOnPlaying())
             {
 
                 BarraPlayer.IsVisible = true;
-                Barra_nomeOpera.Text = GesQuanetro.NomeUltimaOpera;
+                Barra_nomeOpera.Text = GesDomus.NomeUltimaOpera;
             }
             else
             {
@@ -118,9 +118,9 @@ namespace Quanetro
             {
                 // Stop is only sent while audio is playing, so a tap on a bar that has not yet
                 // been hidden does nothing.
-                if (GesQuanetro.gestioneAudio.isOnPlaying())
+                if (GesDomus.gestioneAudio.isOnPlaying())
                 {
-                    GesQuanetro.gestioneAudio.StopAudioFile();
+                    GesDomus.gestioneAudio.StopAudioFile();
                 }
             };
             
@@ -138,18 +138,18 @@ namespace Quanetro
             // Content is looked up with the lower-cased language code.
             string lingua = Intro.Lingua_s.ToLower();
 
-            SchedaContenuto scheda = GesQuanetro.ProcessaSchedaContenuto_Lingua ( await QuanetroDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_ORARI),lingua);  // orari
+            SchedaContenuto scheda = GesDomus.ProcessaSchedaContenuto_Lingua ( await DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_ORARI),lingua);  // orari
             Orario_titolo.Text = scheda.Titolo;
             Orario_desc.Text = scheda.Testo;
 
-            scheda = GesQuanetro.ProcessaSchedaContenuto_Lingua(await QuanetroDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_CONTATTI), lingua);  // contatti 
+            scheda = GesDomus.ProcessaSchedaContenuto_Lingua(await DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_CONTATTI), lingua);  // contatti 
             Contatti_titolo.Text = scheda.Titolo;
             Contatti_desc.Text = scheda.Testo;
 
-            scheda = GesQuanetro.ProcessaSchedaContenuto_Lingua(await QuanetroDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_COMERAGG), lingua);  // come raggiungerci
+            scheda = GesDomus.ProcessaSchedaContenuto_Lingua(await DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_COMERAGG), lingua);  // come raggiungerci
             ComeRaggiungerci_titolo.Text = scheda.Titolo;
 
-            scheda = GesQuanetro.ProcessaSchedaContenuto_Lingua(await QuanetroDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_PRENOTA), lingua);  // prenota visita
+            scheda = GesDomus.ProcessaSchedaContenuto_Lingua(await DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_PRENOTA), lingua);  // prenota visita
             PrenotaVisita_titolo.Text = scheda.Titolo;
 
 
@@ -157,7 +157,7 @@ namespace Quanetro
             Guida_titolo.Text = Lingua.GuidaApp;
             Lingua_titolo.Text = Lingua.Lingua_txt;
 
-            scheda = GesQuanetro.ProcessaSchedaContenuto_Lingua(await QuanetroDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_CREDITS), lingua);  // credits
+            scheda = GesDomus.ProcessaSchedaContenuto_Lingua(await DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(Museo.IDSCHEDA_INFO_CREDITS), lingua);  // credits
             Credits_titolo.Text = scheda.Titolo;
             string testo = scheda.Testo;
             // Appends two blank lines, then the version and build number, e.g. "Versione: 1.2 -

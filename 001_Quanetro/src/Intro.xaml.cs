@@ -31,7 +31,7 @@ namespace Quanetro
             // Only on iOS and Android; on other platforms Lingua_s keeps its "it" default.
             if ((Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS || Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.Android))
             {
-                string Lingua_l = QuanetroLibData.BLL.GesQuanetro.GetPreferences("Lingua");
+                string Lingua_l = DomusLibData.BLL.GesDomus.GetPreferences("Lingua");
 
                 // A saved code builds the full culture. Lingua_s keeps only its first two letters,
                 // so "en-GB" gives "en".
@@ -39,7 +39,7 @@ namespace Quanetro
                 {
                     var c = new CultureInfo(Lingua_l);
 
-                    QuanetroLibData.BLL.GesQuanetro.localize.SetLocale(c);
+                    DomusLibData.BLL.GesDomus.localize.SetLocale(c);
                     Lingua.Culture = c;
                     if (Lingua_l.Length > 2)
                     {
@@ -49,20 +49,20 @@ namespace Quanetro
                 }
                 else // carico la lingua del telefono
                 {
-                    var c = QuanetroLibData.BLL.GesQuanetro.localize.GetCurrentCultureInfo();
+                    var c = DomusLibData.BLL.GesDomus.localize.GetCurrentCultureInfo();
                     Lingua.Culture = c;
-                    QuanetroLibData.BLL.GesQuanetro.localize.SetLocale(c);
+                    DomusLibData.BLL.GesDomus.localize.SetLocale(c);
                     Lingua_s = c.TwoLetterISOLanguageName;
                 }
 
             }
-            Versione = QuanetroLibData.BLL.GesQuanetro.gestioneDevice.GetVersion();
+            Versione = DomusLibData.BLL.GesDomus.gestioneDevice.GetVersion();
 
-            build = QuanetroLibData.BLL.GesQuanetro.gestioneDevice.GetBuild();
-            QuanetroLibData.BLL.GesQuanetro.schermo.ForcePortrait();
+            build = DomusLibData.BLL.GesDomus.gestioneDevice.GetBuild();
+            DomusLibData.BLL.GesDomus.schermo.ForcePortrait();
             CheckIsStandBy();
 
-            QuanetroLibData.BLL.GesQuanetro.gestioneDevice.isBluetoothOn();
+            DomusLibData.BLL.GesDomus.gestioneDevice.isBluetoothOn();
 
         }
 
@@ -71,7 +71,7 @@ namespace Quanetro
             var chiudifoto = new TapGestureRecognizer();
             chiudifoto.Tapped += (s, e) =>
             {
-                QuanetroLibData.BLL.GesQuanetro.gestioneDevice.ChiudiApp();
+                DomusLibData.BLL.GesDomus.gestioneDevice.ChiudiApp();
             };
             TestoChiudi.GestureRecognizers.Add(chiudifoto);
         }

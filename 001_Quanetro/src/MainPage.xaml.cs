@@ -82,8 +82,8 @@ namespace Quanetro
                     str.AppendLine(contenuto.Sottotitolo);
                     str.AppendLine(contenuto.Testo);
                     // The id is set before ApriOpera so the opened view sees this exhibit.
-                    SAL.O.Opera.IDOPERA = scheda.IDSCHEDA;
-                    ((App)Application.Current).ApriOpera(true);
+                    Opera.IDOPERA = scheda.IDSCHEDA;
+                    ((App)Application.Current).ApriOpera(true, true);
                     label1.Text = str.ToString();
 
                 }

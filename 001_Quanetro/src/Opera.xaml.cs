@@ -9,7 +9,6 @@ using Quanetro.DB;
 using Quanetro.Entita;
 using Xamarin.Forms;
 using FFImageLoading.Forms;
-using DomusLib.Entita.enums;
 using Xamarin.Forms.Xaml;
 
 namespace Quanetro

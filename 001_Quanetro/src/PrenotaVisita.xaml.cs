@@ -69,7 +69,7 @@ namespace Quanetro
         {
             var gestureResult = new TapGestureRecognizer();
             gestureResult.Tapped += (s, e) => {
-                (Xamarin.Forms.Application.Current as App).ApriSchedaSuInfo(0);
+                (Xamarin.Forms.Application.Current as App).ApriSchedaSuInfo(0, false);
             };
             this.Butt_back.GestureRecognizers.Add(gestureResult);
 
@@ -91,7 +91,7 @@ namespace Quanetro
                 {
                     await WebService.PostPrenota(request);
                     GesDomus.gestioneDevice.LongAlert(Lingua.PrenotazioneInviata);
-                    (Xamarin.Forms.Application.Current as App).ApriSchedaSuInfo(0);
+                    (Xamarin.Forms.Application.Current as App).ApriSchedaSuInfo(0, false);
                 }
             };
             this.butt_Invia.GestureRecognizers.Add(gestureResult2);

@@ -1,4 +1,3 @@
-using DomusLibBody.BLL;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using DomusData.Context;
 using DomusLib.Entita;
 using DomusLibData.BLL;
 using System;

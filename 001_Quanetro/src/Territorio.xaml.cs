@@ -1,10 +1,8 @@
 using Quanetro.Entita;
-using Domus.VM;
 using DomusLib;
 using DomusLib.BLL;
 using DomusLib.Entita;
 using DomusLibData.BLL;
-using Naxam.BottomTabbedPage.Forms;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

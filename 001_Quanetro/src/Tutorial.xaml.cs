@@ -3,8 +3,7 @@ using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Quanetro.Entita;
-using DBQuanetro;
-using QuanetroLibData.BLL;
+using DomusLibData.BLL;
 
 namespace Quanetro
 {
@@ -78,10 +77,10 @@ namespace Quanetro
             // Setting ItemsSource here replaces the XAML binding to Items, so the page has no
             // binding context to supply.
             Carosello.ItemsSource = gallery.Immagini;
-            Carosello.ItemSelected += Carosello_ItemSelected;
+            Carosello.PositionChanged += Carosello_ItemSelected;
         }
 
-        void Carosello_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        void Carosello_ItemSelected(object sender, PositionChangedEventArgs e)
         {
             // Reads Position from the view instead of the event's item, so the dot logic depends
             // only on slide order.
@@ -116,7 +115,7 @@ namespace Quanetro
             // seen before the main app starts.
             if (i == 4)
             {
-                GesQuanetro.SavePreferences("Tutorial", "OK");
+                GesDomus.SavePreferences("Tutorial", "OK");
 
                 // Starting the app is queued on the main thread so the page swap runs outside the
                 // selection handler.

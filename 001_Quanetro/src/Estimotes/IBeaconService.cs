@@ -10,6 +10,8 @@ namespace Quanetro.Estimotes
         /// </summary>
         event EventHandler<Beacon> Ranging;
         event EventHandler<bool> StatusSignal;
+        event EventHandler<List<Beacon>> Telemetry;
+        event EventHandler<List<Beacon>> Debug;
         void SetlastBeaconID(string IDBEACON);
         /// <summary>
         /// Returns the detected beacons keyed by string identifier, so each key appears only once.
