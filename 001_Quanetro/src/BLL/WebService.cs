@@ -13,7 +13,8 @@ namespace Quanetro.BLL
     public static class WebService
     {
 
-        static string PathUrlServer = "https://app.heritage-guide.example/";
+        // The setting QUANETRO_SERVER points the app at another server, such as the stand-in in stubs/.
+        static string PathUrlServer = Environment.GetEnvironmentVariable("QUANETRO_SERVER") ?? "https://app.heritage-guide.example/";
 
         //Tempo massimo xchè scatti l'errore di mancanza di connessione
         static int TimeOutSecond = 5;
