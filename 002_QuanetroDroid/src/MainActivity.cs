@@ -9,15 +9,12 @@ using Android.Widget;
 using Android.OS;
 
 using Xamarin.Forms.Platform.Android;
-using Estimote.Android.Capabilities.Connectivity;
 using Quanetro.Droid.Estimotes;
 using Android.Content;
-using Android.Gms.Common;
 using Quanetro.Droid.BLL;
 using Quanetro.Droid.Entita;
 using DomusLibData.BLL;
 using Android.Util;
-using Com.Android.DeskClock;
 using Android.Graphics;
 using Naxam.Controls.Platform.Droid;
 
