@@ -1,5 +1,3 @@
-using System.IO;
-using System.Linq;
 using DomusLibData.BLL;
 using Quanetro.BLL;
 using Quanetro.DB;
@@ -15,5 +13,35 @@ namespace Quanetro.Tests
         public static string Saved() => DomusDB.DB.GetScheda().Result.Count + " cards, "
             + DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(11).Result.Count + " contents of 11, "
             + DomusDB.DB.GetSchedaFileIDSCHEDA(11).Result.Count + " files of 11";
+
+        public static string Voted() => GesDomus.GetPreferences("Votato");
+
+        public static string Settings() => GesDomus.Beacon_nCheckProssimita + " " + GesDomus.Beacon_metriDaScartare + " " + GesDomus.Beacon_metriProssimita;
+
+        /// <summary>The hidden beacon keys, as a caller sets them: Minor then Major.</summary>
+        public static string SetKeys()
+        {
+            GesDomus.key_B0 = "5100";
+            GesDomus.key_B8 = "6100";
+            return "";
+        }
+
+        public static string OpenVota()
+        {
+            ((App)Application.Current).ApriSchedaSuInfo(4, false);
+            return "";
+        }
+
+        public static string OpenSetup()
+        {
+            ((App)Application.Current).ApriSchedaSuInfo(5, false);
+            return "";
+        }
+
+        public static string ShowMainPage()
+        {
+            Application.Current.MainPage = new MainPage();
+            return "";
+        }
     }
 }

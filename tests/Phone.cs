@@ -111,7 +111,7 @@ namespace Quanetro.Tests
         /// <summary>The first start: past the update and the tutorial, to the four tabs.</summary>
         public string ToTabs()
         {
-            WaitFor("Benvenuti");
+            WaitFor("(tutorial_on.png)");
             for (int i = 0; i < 4; i++)
                 Do("swipe");
             return WaitFor("tabs:");
