@@ -95,17 +95,22 @@ namespace Quanetro.Tests
         public string Do(string line) => phone.Do(line);
 
         /// <summary>Shows the page until it holds every text given, or fails after some seconds.</summary>
-        public string WaitFor(params string[] texts)
+        public string WaitFor(params string[] texts) => Wait(shown => texts.All(shown.Contains), string.Join(", ", texts));
+
+        /// <summary>Shows the page until it no longer holds the text.</summary>
+        public string WaitWithout(string text) => Wait(shown => !shown.Contains(text), "no " + text);
+
+        string Wait(Func<string, bool> seen, string what)
         {
             string shown = "";
             for (int i = 0; i < 150; i++)
             {
                 shown = Do("show");
-                if (texts.All(shown.Contains))
+                if (seen(shown))
                     return shown;
                 Thread.Sleep(100);
             }
-            throw new Xunit.Sdk.XunitException("the page never showed " + string.Join(", ", texts) + ":\n" + shown);
+            throw new Xunit.Sdk.XunitException("the page never showed " + what + ":\n" + shown);
         }
 
         /// <summary>The first start: past the update and the tutorial, to the four tabs.</summary>
