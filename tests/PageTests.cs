@@ -82,9 +82,7 @@ namespace Quanetro.Tests
             using var server = new Server();
             using var phone = new Phone(server.Url);
             phone.ToTabs();
-            phone.Do("tap INFO");
-            phone.WaitFor("Come raggiungerci");
-            phone.Do("tap Come raggiungerci");
+            phone.OpenFromInfo("Come raggiungerci");
             phone.WaitFor("(mappa.png)", "COME RAGGIUNGERCI", "In treno o in auto", "Dalla stazione, dieci minuti a piedi.");
             phone.Do("tap Butt_back");
             phone.WaitFor("Orari");
@@ -98,9 +96,7 @@ namespace Quanetro.Tests
             using (var phone = new Phone(server.Url))
             {
                 phone.ToTabs();
-                phone.Do("tap INFO");
-                phone.WaitFor("LINGUA");
-                phone.Do("tap LINGUA");
+                phone.OpenFromInfo("LINGUA");
                 phone.WaitFor("Italiano", "English");
                 phone.Do("tap English");
                 phone.WaitFor("tabs: Home | The mosaics of the Basilica | The area | [INFO]", "Opening hours", "LANGUAGE", "App guide");
@@ -122,9 +118,7 @@ namespace Quanetro.Tests
             using var server = new Server();
             using var phone = new Phone(server.Url);
             phone.ToTabs();
-            phone.Do("tap INFO");
-            phone.WaitFor("Prenota una visita");
-            phone.Do("tap Prenota una visita");
+            phone.OpenFromInfo("Prenota una visita");
             phone.WaitFor("Richiedi informazioni");
             phone.Do("type Nome Mario");
             phone.Do("type Cognome Rossi");
@@ -145,9 +139,7 @@ namespace Quanetro.Tests
             using var server = new Server();
             using var phone = new Phone(server.Url);
             phone.ToTabs();
-            phone.Do("tap INFO");
-            phone.WaitFor("Prenota una visita");
-            phone.Do("tap Prenota una visita");
+            phone.OpenFromInfo("Prenota una visita");
             phone.WaitFor("Richiedi informazioni");
             phone.Do("type Nome M");
             phone.Do("type Cognome Ro");

@@ -54,7 +54,7 @@ namespace Quanetro.Tests
     /// </summary>
     public sealed class Phone : IDisposable
     {
-        class AppContext_ : AssemblyLoadContext
+        class AppLoadContext : AssemblyLoadContext
         {
             protected override Assembly Load(AssemblyName name)
             {
@@ -71,7 +71,7 @@ namespace Quanetro.Tests
         }
 
         static readonly Output printed = new Output();
-        readonly AppContext_ context = new AppContext_();
+        readonly AppLoadContext context = new AppLoadContext();
         readonly dynamic phone;
         public readonly string Home;
         /// <summary>The app's Personal folder.</summary>
@@ -113,13 +113,27 @@ namespace Quanetro.Tests
             throw new Xunit.Sdk.XunitException("the page never showed " + what + ":\n" + shown);
         }
 
-        /// <summary>The first start: past the update and the tutorial, to the four tabs.</summary>
-        public string ToTabs()
+        /// <summary>Swipes the tutorial to its last slide.</summary>
+        public void FinishTutorial()
         {
             WaitFor("(tutorial_on.png)");
             for (int i = 0; i < 4; i++)
                 Do("swipe");
+        }
+
+        /// <summary>The first start: past the update and the tutorial, to the four tabs.</summary>
+        public string ToTabs()
+        {
+            FinishTutorial();
             return WaitFor("tabs:");
+        }
+
+        /// <summary>Taps the Info tab, then its row showing the text given.</summary>
+        public void OpenFromInfo(string row)
+        {
+            Do("tap INFO");
+            WaitFor(row);
+            Do("tap " + row);
         }
 
         /// <summary>Runs a static method of the tests inside the app's process, on its main thread.</summary>

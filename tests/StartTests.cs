@@ -66,9 +66,7 @@ namespace Quanetro.Tests
             var server = new Server();
             server.Dispose();
             using var phone = new Phone(server.Url);
-            phone.WaitFor("Benvenuti");
-            for (int i = 0; i < 4; i++)
-                phone.Do("swipe");
+            phone.FinishTutorial();
             phone.WaitFor("Errore Connessione al DB");
         }
 
@@ -78,9 +76,7 @@ namespace Quanetro.Tests
             using var server = new Server();
             server.Content.Maintenance = true;
             using var phone = new Phone(server.Url);
-            phone.WaitFor("Benvenuti");
-            for (int i = 0; i < 4; i++)
-                phone.Do("swipe");
+            phone.FinishTutorial();
             phone.WaitFor("Chiusura per manutenzione");
         }
 
@@ -100,9 +96,7 @@ namespace Quanetro.Tests
             using (var phone = new Phone(server.Url, home))
             {
                 Assert.DoesNotContain("Benvenuti", phone.WaitFor("tabs:"));
-                phone.Do("tap INFO");
-                phone.WaitFor("Guida App");
-                phone.Do("tap Guida App");
+                phone.OpenFromInfo("Guida App");
                 phone.WaitFor("Benvenuti");
             }
         }

@@ -62,7 +62,7 @@ namespace Android.OS
     /// </summary>
     public class Looper : SynchronizationContext
     {
-        public static Looper MainLooper { get; private set; } = new Looper();
+        public static Looper MainLooper { get; } = new Looper();
         readonly List<(DateTime at, long seq, Action work)> queue = new List<(DateTime, long, Action)>();
         long seq;
         bool quit;
@@ -194,7 +194,6 @@ namespace Android.App
         public Android.Views.Window Window { get; } = new Android.Views.Window();
         public Android.Content.PM.ScreenOrientation RequestedOrientation { get; set; }
         public int Theme { get; private set; }
-        public bool IsFinishing { get; private set; }
 
         /// <summary>What the system does to start the activity: its OnCreate, on the main thread.</summary>
         public void PerformCreate(Android.OS.Bundle savedInstanceState)
@@ -218,11 +217,7 @@ namespace Android.App
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
 
         /// <summary>Closes the app: this activity and the ones below it.</summary>
-        public void FinishAffinity()
-        {
-            IsFinishing = true;
-            Android.OS.Looper.MainLooper.Quit();
-        }
+        public void FinishAffinity() => Android.OS.Looper.MainLooper.Quit();
     }
 }
 

@@ -47,6 +47,7 @@ namespace Xamarin.Forms.Platform.Android
         public static int ToolbarResource { get; set; }
         public Application Application { get; private set; }
         Page shown;
+        readonly List<TabbedPage> tabbed = new List<TabbedPage>();
 
         protected override void OnCreate(Bundle savedInstanceState) { }
 
@@ -91,12 +92,9 @@ namespace Xamarin.Forms.Platform.Android
                 };
             }
             page.Layout(Screen);
-            if (page is TabbedPage t && t.CurrentPage != null)
-                t.CurrentPage.Layout(Screen);
+            (page as TabbedPage)?.CurrentPage?.Layout(Screen);
             page.SendAppearing();
         }
-
-        readonly List<TabbedPage> tabbed = new List<TabbedPage>();
     }
 
     class AndroidPlatformServices : IPlatformServices
