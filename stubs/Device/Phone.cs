@@ -175,9 +175,10 @@ namespace Quanetro.Stubs
 
         string Tap(string what)
         {
+            List<Element> visible = Visible(Current).ToList();
             Element target = Current?.FindByName<Element>(what);
-            if (target == null || !Visible(Current).Contains(target))
-                target = Visible(Current).FirstOrDefault(e => Shown(e) == what);
+            if (target == null || !visible.Contains(target))
+                target = visible.FirstOrDefault(e => Shown(e) == what);
             if (target == null && Application.Current?.MainPage is TabbedPage tabs)
             {
                 Page tab = tabs.Children.FirstOrDefault(c => c.Title == what);
