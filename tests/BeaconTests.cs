@@ -46,6 +46,7 @@ namespace Quanetro.Tests
             Approach(phone, 1, 5);
             phone.WaitFor("IL PAVONE");
             Approach(phone, 2, 1);
+            phone.WaitFor("I PESCI");
             Approach(phone, 3, 2);
             Approach(phone, 4, 3);
             Approach(phone, 5, 4);
