@@ -79,6 +79,9 @@ namespace Quanetro.Tests
             phone.WaitFor("N° beacon rilevati=2", "Il pavone  -  0.4 m", "ERROR  -  3.5 m");
             Assert.DoesNotContain("IL PAVONE", phone.Do("show"));
             phone.Do("type Beacon_nCheckProssimita 3");
+            phone.Do("type Beacon_metriDaScartare quattro");
+            phone.Do("tap SALVA VALORI");
+            Assert.Equal("4 5 " + 0.7, phone.Run(nameof(InApp.Settings)));
             phone.Do("type Beacon_metriDaScartare 4");
             phone.Do("tap SALVA VALORI");
             phone.WaitFor("Orari");

@@ -73,7 +73,7 @@ namespace Quanetro.Tests
         [Fact]
         public void TheServerInMaintenanceShowsTheMaintenancePage()
         {
-            using var server = new Server();
+            using var server = new Server(Server.DataWithout("update.json"));
             server.Content.Maintenance = true;
             using var phone = new Phone(server.Url);
             phone.FinishTutorial();

@@ -58,8 +58,7 @@ namespace Quanetro
 
                 if (GesDomus.IsStandBy)
                     AppInManutenzione(0);
-
-                if (val == null || val == "")
+                else if (val == null || val == "")
                     AppInManutenzione(1);
                 else
                     AvviaAppAsync();

@@ -17,6 +17,7 @@ namespace Quanetro
         public static bool isCambioLingua = false;
         public static bool isPermessiBeaconOk = false;
         public static bool terminaTimer = false;
+        public static int nTimer = 0;
 
         public static int n = 1;
         public static bool versoUp = true;
@@ -76,7 +77,10 @@ namespace Quanetro
             // reappears.
             terminaTimer = false;
 
-            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 100), TimerElapsed);
+            int timerAvviato = ++nTimer;
+            // A timer started by an earlier appearance stops at its next tick, even if the flag was
+            // cleared again before it looked.
+            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 100), () => timerAvviato == nTimer && TimerElapsed());
         }
 
         protected override void OnDisappearing()

@@ -14,6 +14,7 @@ namespace Quanetro
 	{
 		public static double ScreenHeight = 0;
 		public static bool terminaTimer = false;
+		public static int nTimer = 0;
 		public static int n = 1;
 		public static bool versoUp = true;
 
@@ -37,10 +38,12 @@ namespace Quanetro
             {
                 await CaricaListaOpere();
             });
-            // Reset before starting the timer so that returning to the page starts a new timer
-            // after the previous one has stopped.
+            // Reset before starting the timer so that returning to the page starts a new timer.
             terminaTimer = false;
-            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 100), TimerElapsed);
+            int timerAvviato = ++nTimer;
+            // A timer started by an earlier appearance stops at its next tick, even if the flag was
+            // cleared again before it looked.
+            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 100), () => timerAvviato == nTimer && TimerElapsed());
 
         }
 

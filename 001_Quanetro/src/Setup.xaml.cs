@@ -75,13 +75,14 @@ namespace Quanetro
 
 
             var SalvaValori_GestureRecognizer = new TapGestureRecognizer();
-            // Non-numeric text makes Convert throw. Any value assigned before the failing one
-            // stays changed.
+            // Unless every field holds a number, nothing is saved and the page stays.
             SalvaValori_GestureRecognizer.Tapped += (s, e) => {
                 // Handle the tap 
-                GesDomus.Beacon_nCheckProssimita=Convert.ToInt32(Beacon_nCheckProssimita.Text);
-                GesDomus.Beacon_metriDaScartare=Convert.ToDouble(Beacon_metriDaScartare.Text);
-                GesDomus.Beacon_metriProssimita=Convert.ToDouble(Beacon_metriProssimita.Text);
+                if (!int.TryParse(Beacon_nCheckProssimita.Text, out int nCheckProssimita) || !double.TryParse(Beacon_metriDaScartare.Text, out double metriDaScartare) || !double.TryParse(Beacon_metriProssimita.Text, out double metriProssimita))
+                    return;
+                GesDomus.Beacon_nCheckProssimita=nCheckProssimita;
+                GesDomus.Beacon_metriDaScartare=metriDaScartare;
+                GesDomus.Beacon_metriProssimita=metriProssimita;
 
                 ((App)Application.Current).ApriSchedaSuInfo(0, false);
             };

@@ -17,6 +17,7 @@ namespace Quanetro
         public ObservableCollection<Immagine> ImmaginiProva;
 
         public static bool terminaTimer = false;
+        public static int nTimer = 0;
         public static int n = 1;
         public static bool versoUp = true;
 
@@ -64,7 +65,10 @@ namespace Quanetro
             terminaTimer = false;
             // Each appearance starts a new 100 ms timer. It keeps running until OnDisappearing
             // sets terminaTimer and TimerElapsed then returns false.
-            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 100), TimerElapsed);
+            int timerAvviato = ++nTimer;
+            // A timer started by an earlier appearance stops at its next tick, even if the flag was
+            // cleared again before it looked.
+            Device.StartTimer(new TimeSpan(0, 0, 0, 0, 100), () => timerAvviato == nTimer && TimerElapsed());
         }
 
         protected override void OnDisappearing()

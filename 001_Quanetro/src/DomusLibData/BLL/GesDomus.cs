@@ -197,9 +197,12 @@ namespace DomusLibData.BLL
 		public static DomusLib.Entita.Opera GetScheda(string Major, string Minor, string Lng)
 		{
 			string codBeacon=PKBeacon(Major,Minor);
-			if(dicBeacon.ContainsKey(codBeacon))
+			lock(oDic)
 			{
-				return GetScheda(dicBeacon[codBeacon],Lng);
+				if(dicBeacon.ContainsKey(codBeacon))
+				{
+					return GetScheda(dicBeacon[codBeacon],Lng);
+				}
 			}
 			// An unknown beacon gives null, while a known beacon always gives an Opera whose
 			// fields may still be null.
