@@ -157,6 +157,8 @@ namespace Quanetro.Tests
             Assert.Equal(new[] { "1100" }, BeaconService.listaBeaconRilevati.Keys);
             r.Read(4, At(1, -62));
             Assert.Equal(new[] { 2, 1 }, r.Raised);
+            r.Read(5, At(1, -55), At(2, -50));
+            Assert.Equal(new[] { 2, 1, 2 }, r.Raised);
         }
 
         [Fact]

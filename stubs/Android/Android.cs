@@ -324,6 +324,7 @@ namespace Java.IO
     {
         public FileDescriptor FD { get; }
         public FileInputStream(File file) { FD = new FileDescriptor(System.IO.File.OpenRead(file.Path)); }
+        public void Close() => FD.stream.Dispose();
     }
 }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Estimote SDK: a BeaconManager that, once connected, calls back OnServiceReady and,
 // while it ranges, raises BeaconRanging for each reading of the stand-in beacon radio (BeaconRadio),
-// and Telemetry for each telemetry reading.
+// and, while telemetry discovery is on, Telemetry for each telemetry reading.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -91,7 +91,7 @@ namespace EstimoteSdk.Service
         public event EventHandler<TelemetryEventArgs> Telemetry;
         readonly List<BeaconRegion> ranging = new List<BeaconRegion>();
         ITelemetryListener telemetryListener;
-        bool connected;
+        bool connected, discovering;
 
         public BeaconManager(Android.Content.Context context)
         {
@@ -102,7 +102,7 @@ namespace EstimoteSdk.Service
             };
             BeaconRadio.TelemetryReading += telemetries =>
             {
-                if (ranging.Count == 0)
+                if (!discovering)
                     return;
                 telemetryListener?.OnTelemetriesFound(telemetries);
                 Telemetry?.Invoke(this, new TelemetryEventArgs { Telemetries = telemetries.ToList() });
@@ -117,7 +117,7 @@ namespace EstimoteSdk.Service
 
         public void Disconnect()
         {
-            connected = false;
+            connected = discovering = false;
             ranging.Clear();
         }
 
@@ -131,6 +131,12 @@ namespace EstimoteSdk.Service
 
         public void SetTelemetryListener(ITelemetryListener listener) => telemetryListener = listener;
 
-        public void StopTelemetryDiscovery() { }
+        public string StartTelemetryDiscovery()
+        {
+            discovering = connected;
+            return "telemetry";
+        }
+
+        public void StopTelemetryDiscovery() => discovering = false;
     }
 }

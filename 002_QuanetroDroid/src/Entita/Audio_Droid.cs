@@ -31,15 +31,20 @@ namespace Quanetro.Droid.Entita
 		/// </summary>
 		public void PlayAudioFile (string fileName)
 		{
-			player.Prepared += (s, e) => {
-				player.Start ();
-			};
-			FileDescriptor fd = new FileInputStream(new Java.IO.File(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),fileName))).FD;
+			player.Prepared -= Avvia;
+			player.Prepared += Avvia;
+			FileInputStream file = new FileInputStream(new Java.IO.File(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),fileName)));
+			FileDescriptor fd = file.FD;
 			StopAudioFile ();
 			player.Reset ();
 			player.SetDataSource (fd);
 			player.Prepare ();
+			file.Close ();
 
+		}
+
+		static void Avvia (object s, EventArgs e) {
+			player.Start ();
 		}
 
 		public void StopAudioFile ()

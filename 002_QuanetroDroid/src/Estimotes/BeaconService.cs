@@ -150,10 +150,9 @@ namespace Quanetro.Droid.Estimotes
                     }
                     else if (lb.Count > 1)
                     {
-                        // Starting at 10 means beacons at 10 or more are never picked. With
-                        // distances 3, 2, 4 in that order, both 3 and 2 pass through
-                        // SalvaBeaconVicino in one pass and 4 does not. Beacon_isSegnaleVicino
-                        // keeps the result of the last one that passed.
+                        // Starting at 10 means beacons at 10 or more are never picked. Only the
+                        // first of the nearest passes through SalvaBeaconVicino in one pass, so
+                        // its streak is not reset by a farther beacon read before it.
                         double minDist = 10;
                         // devo prendere il più vicino
                         foreach (Beacon bc in lb)
@@ -162,7 +161,9 @@ namespace Quanetro.Droid.Estimotes
                             {
                                 minDist = bc.Distanza;
                             }
-
+                        }
+                        foreach (Beacon bc in lb)
+                        {
                             if (bc.Distanza <= minDist)
                             {
                                 if (bc.Distanza <= GesDomus.Beacon_metriProssimita)
@@ -183,6 +184,7 @@ namespace Quanetro.Droid.Estimotes
                                 {
                                     GesDomus.Beacon_isSegnaleVicino = false;
                                 }
+                                break;
                             }
                         }
                     }
@@ -292,11 +294,13 @@ namespace Quanetro.Droid.Estimotes
         }
 
         /// <summary>
-        /// Called by the SDK once Connect has bound the service; ranging begins only here.
+        /// Called by the SDK once Connect has bound the service; ranging and telemetry discovery
+        /// begin only here.
         /// </summary>
         public void OnServiceReady()
         {
             isScanning = true;
+            scanId = beaconManager.StartTelemetryDiscovery();
             beaconManager.StartRanging(new BeaconRegion("domus", "B9407F30-F5F8-466E-AFF9-25556B57FE6D"));
 
         }
