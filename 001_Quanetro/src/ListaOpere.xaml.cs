@@ -34,9 +34,17 @@ namespace Quanetro
             base.OnAppearing();
             // The list is built off the UI thread, and each row is added on the main thread as
             // soon as it is ready. The timer starts right away and does not wait for the list.
+            // A failure while building it is shown as the database error.
             Task.Run(async () =>
             {
-                await CaricaListaOpere();
+                try
+                {
+                    await CaricaListaOpere();
+                }
+                catch (Exception)
+                {
+                    Device.BeginInvokeOnMainThread(() => GesDomus.gestioneDevice.LongAlert(Lingua.ErroreConnessioneDB));
+                }
             });
             // Reset before starting the timer so that returning to the page starts a new timer.
             terminaTimer = false;

@@ -27,6 +27,9 @@ namespace Quanetro.BLL
         public static bool isUpdateFinito = false;
 
         static readonly HttpClient client = new HttpClient();
+        // One client for every call that gives up after TimeOutSecond, so that no call leaves a
+        // client of its own, and its connections, behind.
+        static readonly HttpClient clientTimeOut = new HttpClient() { Timeout = new TimeSpan(0, 0, TimeOutSecond) };
 
         public static int nErrori = 0;
 
@@ -52,12 +55,9 @@ namespace Quanetro.BLL
 
                 WebService.isDownloadFinito = false;
 
-                HttpClient client = new HttpClient();
-                client.Timeout = new TimeSpan(0, 0, TimeOutSecond);
-
                 // The ticks parameter makes each URL unique so no cached response is returned.
                 string url = PathUrlServer + "api/app/"+ DomusLib.BLL.Secrets.APIKEY_APP + "/getupdate/" + LastUpdate + "?dt=" + DateTime.Now.Ticks.ToString();
-                HttpResponseMessage response = await client.GetAsync(new Uri(url));
+                HttpResponseMessage response = await clientTimeOut.GetAsync(new Uri(url));
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -121,11 +121,8 @@ namespace Quanetro.BLL
 
             try
             {
-                HttpClient client = new HttpClient();
-                client.Timeout = new TimeSpan(0, 0, TimeOutSecond);
-
                 string url = PathUrlServer + "api/app/StatoManutenzione?dt=" + DateTime.Now.Ticks.ToString();
-                HttpResponseMessage response = await client.GetAsync(new Uri(url));
+                HttpResponseMessage response = await clientTimeOut.GetAsync(new Uri(url));
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -179,11 +176,8 @@ namespace Quanetro.BLL
 
             try
             {
-                HttpClient client = new HttpClient();
-                client.Timeout = new TimeSpan(0, 0, TimeOutSecond);
-
                 string url = PathUrlServer + "api/app/" + DomusLib.BLL.Secrets.APIKEY_APP + "/feedback/" + Voto + "/FEEDBACK_TOKEN/?dt=" + DateTime.Now.Ticks.ToString();
-                HttpResponseMessage response = await client.GetAsync(new Uri(url));
+                HttpResponseMessage response = await clientTimeOut.GetAsync(new Uri(url));
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -264,7 +258,6 @@ namespace Quanetro.BLL
         {
             try
             {
-                HttpClient client = new HttpClient();
                 string url1 = PathUrlServer + nomeFile;
                 HttpResponseMessage response = await client.GetAsync(new Uri(url1));
 
