@@ -7,10 +7,9 @@ namespace Quanetro.Entita
         byte[] LoadPictureFromDisk(string filename);
 
         /// <summary>
-        /// Despite the parameter name, the argument is passed as the picture's URL; returns its
-        /// bytes.
+        /// Returns the bytes of the picture at url.
         /// </summary>
-        byte[] DownloadPictureFromUrl(string filename);
+        byte[] DownloadPictureFromUrl(string url);
 
     }
 }

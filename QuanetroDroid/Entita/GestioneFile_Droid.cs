@@ -30,11 +30,11 @@ namespace Quanetro.Droid.Entita
 		}
 
 		/// <summary>
-		/// filename must be an absolute URL. The download blocks the calling thread.
+		/// url must be absolute. The download blocks the calling thread.
 		/// </summary>
-		public byte[] DownloadPictureFromUrl(string filename) {
+		public byte[] DownloadPictureFromUrl(string url) {
 
-			Uri uri = new Uri(filename);
+			Uri uri = new Uri(url);
 			byte[] data = webClient.DownloadData (uri);
 			return data;
 		}
