@@ -20,7 +20,7 @@ namespace Quanetro
         /// This stays null until AvviaAppAsync runs. The tab switches triggered by beacons index
         /// into its Children.
         /// </summary>
-        public static BottomTabbedPage t;
+        public static BottomTabbedPage tabs;
         public static IBeaconService beaconService = null;
 
 
@@ -78,8 +78,8 @@ namespace Quanetro
                 // beforehand.
                 InizializzaBeacon();
 
-                t = new BottomTabbedPage();
-                t.BackgroundColor = Color.FromRgb(48, 40, 38);
+                tabs = new BottomTabbedPage();
+                tabs.BackgroundColor = Color.FromRgb(48, 40, 38);
 
                 home = new Home();
                 home.Icon = "home.png";
@@ -98,15 +98,15 @@ namespace Quanetro
                 info.Title = Lingua.Info;
 
 
-                t.Children.Add(home);
-                t.Children.Add(opere);
-                t.Children.Add(territorio);
-                t.Children.Add(info);
+                tabs.Children.Add(home);
+                tabs.Children.Add(opere);
+                tabs.Children.Add(territorio);
+                tabs.Children.Add(info);
 
 
                 // If building the tabs throws, the exception is swallowed and the previous
                 // MainPage stays.
-                MainPage = t;
+                MainPage = tabs;
             }
             catch (Exception)
             {
@@ -148,7 +148,7 @@ namespace Quanetro
         {
             // The tabs are rebuilt and home is reused, so its state survives. The order home,
             // artworks, area, info must match the indexes used by CurrentPage.
-            t.Children.Clear();
+            tabs.Children.Clear();
 
             ContentPage cp = null;
 
@@ -171,13 +171,13 @@ namespace Quanetro
             info.Title = Lingua.Info;
 
 
-            t.Children.Add(home);
-            t.Children.Add(cp);
-            t.Children.Add(territorio);
-            t.Children.Add(info);
+            tabs.Children.Add(home);
+            tabs.Children.Add(cp);
+            tabs.Children.Add(territorio);
+            tabs.Children.Add(info);
 
             // Index 1 is the artworks tab.
-            t.CurrentPage = t.Children[1];
+            tabs.CurrentPage = tabs.Children[1];
         }
 
 
@@ -188,7 +188,7 @@ namespace Quanetro
 
         private void RefreshMenuBottomInfo(int idscheda, bool isTutteLeSchede)
         {
-            t.Children.Clear();
+            tabs.Children.Clear();
 
             // Opening every card flags Home to treat this as a language change.
             if (isTutteLeSchede == true)
@@ -222,19 +222,19 @@ namespace Quanetro
             info.Icon = "info.png";
             info.Title = Lingua.Info;
 
-            t.Children.Add(home);
-            t.Children.Add(cp);
-            t.Children.Add(territorio);
-            t.Children.Add(info);
+            tabs.Children.Add(home);
+            tabs.Children.Add(cp);
+            tabs.Children.Add(territorio);
+            tabs.Children.Add(info);
 
             // Index 3 is the info tab.
-            t.CurrentPage = t.Children[3];
+            tabs.CurrentPage = tabs.Children[3];
         }
 
         private void ApriTerritorio()
         {
             // Index 2 is the area tab.
-            t.CurrentPage = t.Children[2];
+            tabs.CurrentPage = tabs.Children[2];
         }
 
         #region "Beacons"

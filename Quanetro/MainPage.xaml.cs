@@ -30,11 +30,11 @@ namespace Quanetro
                 // The gallery takes 30% of the page height, e.g. 800 gives 240.
                 Gallery.HeightRequest = ScreenHeight * 30 / 100;
             }
-            this.SizeChanged += Home_SizeChanged;
+            this.SizeChanged += MainPage_SizeChanged;
             Test();
         }
 
-        private void Home_SizeChanged(object sender, EventArgs e)
+        private void MainPage_SizeChanged(object sender, EventArgs e)
         {
             double h = this.Bounds.Height;
             ScreenHeight = h;
@@ -76,8 +76,8 @@ namespace Quanetro
                 var scheda = await DB.DomusDB.DB.GetScheda(e.Minor.ToString() ?? "", e.Major.ToString() ?? "");
                 if (scheda != null)
                 {
-                    var test = await DB.DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(scheda.IDSCHEDA);
-                    var contenuto = DomusLibData.BLL.GesDomus.ProcessaSchedaContenuto_Lingua(test, Lingua);
+                    var contenuti = await DB.DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(scheda.IDSCHEDA);
+                    var contenuto = DomusLibData.BLL.GesDomus.ProcessaSchedaContenuto_Lingua(contenuti, Lingua);
                     str.AppendLine(contenuto.Titolo);
                     str.AppendLine(contenuto.Sottotitolo);
                     str.AppendLine(contenuto.Testo);

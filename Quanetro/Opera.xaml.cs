@@ -255,15 +255,14 @@ namespace Quanetro
         private async void CaricaContenuto()
         {
             nelementi = 0;
-            string IDLINGUA = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
             Gallery gallery = new Gallery();
             List<SchedaFile> schedafiles = await DomusDB.DB.GetSchedaFileIDSCHEDA(IDOPERA);
             string CodiceLingua = Intro.Lingua_s.ToLower();
-            List<SchedaFile> ltrdFiLt = GesDomus.ProcessaSchedaFile_Lingua(schedafiles, CodiceLingua);
+            List<SchedaFile> schedafilesLingua = GesDomus.ProcessaSchedaFile_Lingua(schedafiles, CodiceLingua);
             // nelementi counts only visible, non-deleted photos, the same items bound to the
             // carousel, so the arrow bounds match the carousel.
             nelementi = 0;
-            foreach (SchedaFile sc in ltrdFiLt)
+            foreach (SchedaFile sc in schedafilesLingua)
             {
                 if ((sc != null) && (sc.FileName != null) && (sc.IsFoto == true) && (sc.IsDeleted == false) && (sc.IsHidden == false))
                 {
@@ -280,8 +279,8 @@ namespace Quanetro
             }
             CarouselZoos.ItemsSource = gallery.Immagini;
 
-            List<SchedaContenuto> schedaContOrgin = await DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(IDOPERA);
-            SchedaContenuto schedaContenuto = GesDomus.ProcessaSchedaContenuto_Lingua(schedaContOrgin, CodiceLingua);
+            List<SchedaContenuto> schedaContOrigine = await DomusDB.DB.GetSchedaContenuto_daIDSCHEDA(IDOPERA);
+            SchedaContenuto schedaContenuto = GesDomus.ProcessaSchedaContenuto_Lingua(schedaContOrigine, CodiceLingua);
 
             // schedaContenuto is dereferenced with no null check. Each field is applied only when
             // present, so missing text leaves the XAML default.

@@ -54,9 +54,9 @@ namespace Quanetro.Droid
             GesDomus.schermo = new OrientationHandler_Droid();
             GesDomus.gestioneAudio = new Audio_Droid();
             GesDomus.localize = new Localize();
-            BeaconService beamanager = new BeaconService();
-            beamanager.Create(this);
-            App.beaconService = beamanager;
+            BeaconService beaconService = new BeaconService();
+            beaconService.Create(this);
+            App.beaconService = beaconService;
 
             CheckPermissionGPS();
             // Forms.Init runs after the platform services and the beacon service are set, so the
@@ -117,7 +117,7 @@ namespace Quanetro.Droid
         {
             // The first matching state wins: checked tabs are white, other enabled tabs use the
             // brown tint.
-            var editTextColorStateList = new Android.Content.Res.ColorStateList(new[]
+            var tabColorStateList = new Android.Content.Res.ColorStateList(new[]
             {
                     new[]{ Android.Resource.Attribute.StateChecked},
                     new[]{ Android.Resource.Attribute.StateEnabled}
@@ -126,11 +126,11 @@ namespace Quanetro.Droid
                 {
                     (int)Android.Graphics.Color.White,
                     (int)Android.Graphics.Color.ParseColor("#9e806f")
-                });;
+                });
             BottomTabbedRenderer.ItemPadding = new Xamarin.Forms.Thickness(0, 10, 0,5);
             BottomTabbedRenderer.IconSize = 30;
-            BottomTabbedRenderer.ItemTextColor = editTextColorStateList;
-            BottomTabbedRenderer.ItemIconTintList = editTextColorStateList;
+            BottomTabbedRenderer.ItemTextColor = tabColorStateList;
+            BottomTabbedRenderer.ItemIconTintList = tabColorStateList;
             BottomTabbedRenderer.ItemAlign = ItemAlignFlags.Justified;
         }
     }
