@@ -205,13 +205,10 @@ namespace Quanetro
 
         private async void CaricaContenuto()
         {
-            string l = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-
             Gallery e = new Gallery();
 
             List<SchedaFile> response = await Quanetro.DB.DomusDB.DB.GetSchedaFileIDSCHEDA(Museo.IDSCHEDA_HOME);
 
-            // The language comes from Intro.Lingua_s, not the device culture read into l.
             string l2L = Intro.Lingua_s.ToLower();
 
             List<SchedaFile> schedefileResponse = GesDomus.ProcessaSchedaFile_Lingua(response, l2L);

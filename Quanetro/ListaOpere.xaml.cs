@@ -91,7 +91,7 @@ namespace Quanetro
                     // Each tick while a beacon is near moves n one step between 1 and 10, so
                     // opacity runs 0.1, 0.2 … 1.0 and back down. At 100 ms per tick, one full
                     // pulse takes about 1.8 s.
-                    var nConvert = (double)n * 10 / (double)100;
+                    var nConvert = n * 10 / 100d;
                     Signal_image.Opacity = nConvert;
                     Signal_image.IsVisible = true;
                     if (versoUp)
@@ -163,7 +163,7 @@ namespace Quanetro
                 Fatto = true;
                 var listaSchede = await DomusDB.DB.GetScheda();
 
-                foreach (Scheda sc in listaSchede as List<Scheda>)
+                foreach (Scheda sc in listaSchede)
                 {
                     // Only works are listed. The records named "B0" and "TERRITORIO" are left out
                     // even though they are marked as works.

@@ -28,8 +28,6 @@ namespace Quanetro
         /// </summary>
         private void CaricaContenuto()
         {
-            var culture = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-
             this.elementi = new ObservableCollection<TutorialElemento>() {
             };
 

@@ -63,9 +63,7 @@ namespace Quanetro.BLL
                 {
 
                     string a = await response.Content.ReadAsStringAsync();
-                    GetUpdate_ResultObj b = new GetUpdate_ResultObj();
-
-                    b = JsonConvert.DeserializeObject<GetUpdate_ResultObj>(a);
+                    GetUpdate_ResultObj b = JsonConvert.DeserializeObject<GetUpdate_ResultObj>(a);
 
                     //dopo la deserializzazione setto isupdatefinito a false
                     WebService.isUpdateFinito = false;

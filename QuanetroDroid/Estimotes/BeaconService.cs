@@ -247,7 +247,7 @@ namespace Quanetro.Droid.Estimotes
         private void AggiungiBeaconALista(Beacon b)
         {
             // Stamp read back as a timestamp by the 5-second expiry in the ranging handler.
-            b.Temperature = (double)DateTime.Now.Ticks;
+            b.Temperature = DateTime.Now.Ticks;
             // Same Minor+Major form, with no separator, as lastBeaconID and the debug keys.
             string key = b.Minor.ToString() + b.Major.ToString();
 
